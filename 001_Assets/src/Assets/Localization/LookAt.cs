@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class LookAt : MonoBehaviour {
+
+	public Transform target;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		transform.LookAt (target);
+	}
+}

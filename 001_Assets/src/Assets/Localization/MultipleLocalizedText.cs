@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MultipleLocalizedText : LocalizedText {
+	[SerializeField] string tutorialKey;
+
+	protected override void Awake() {
+		base.Awake ();
+		MainMenuController.onTutorialSelect += SetTutorialText;
+	}
+
+	private void SetTutorialText(){
+		SetLocalizedText (tutorialKey);
+	}
+
+}

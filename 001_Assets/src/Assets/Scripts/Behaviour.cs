@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Behaviour : MonoBehaviour {
+
+	public Behaviour()
+	{
+		
+	}
+	
+	
+}
