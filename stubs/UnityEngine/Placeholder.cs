@@ -1,0 +1,4 @@
+namespace UnityEngine { }
+namespace UnityEngine.UI { }
+namespace InControl { }
+namespace UnityStandardAssets.ImageEffects { }
