@@ -36,6 +36,9 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
+		/// <summary>A lighting and batching hint for the editor: kept, nothing more.</summary>
+		public bool isStatic { get; set; }
+
 		public string tag { get { return tagName; } set { tagName = value; } }
 
 		public bool CompareTag(string t) { return tagName == t; }

@@ -95,7 +95,7 @@ namespace UnityEngine
 			string line = new string(' ', 2 * depth) + t.gameObject.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z);
 			foreach (Component c in t.gameObject.components)
 			{
-				if (c is Behaviour b && !b.enabled) continue;
+				if (c.GetType().GetProperty("enabled")?.GetValue(c) is false) continue;
 				PropertyInfo text = c.GetType().GetProperty("text", typeof(string));
 				if (text != null) line += " \"" + text.GetValue(c) + "\"";
 				PropertyInfo sprite = c.GetType().GetProperty("sprite");

@@ -19,6 +19,17 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		/// <summary>The lower-left corner (x, y).</summary>
+		public Vector2 position
+		{
+			get { return new Vector2(x, y); }
+			set
+			{
+				x = value.x;
+				y = value.y;
+			}
+		}
+
 		public override string ToString()
 		{
 			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);

@@ -98,6 +98,12 @@ namespace UnityEngine
 			return new Vector3(v.x, v.y, 0f);
 		}
 
+		/// <summary>A Vector3 as a Vector2, dropping z.</summary>
+		public static implicit operator Vector2(Vector3 v)
+		{
+			return new Vector2(v.x, v.y);
+		}
+
 		public override bool Equals(object other)
 		{
 			return other is Vector2 v && x == v.x && y == v.y;
