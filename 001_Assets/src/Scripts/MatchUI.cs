@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using NotificationsChambara;
 using BelvaNo;
+using Configuration = BelvaNo.Configuration;
 public class MatchUI : MonoBehaviour {
 
     public SpriteRenderer p2screenFrame;

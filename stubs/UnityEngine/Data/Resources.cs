@@ -59,6 +59,10 @@ namespace UnityEngine
 			{
 				asset = Host.NewPrefab(name);
 			}
+			else if (systemTypeInstance == typeof(Material))
+			{
+				asset = new Material((Shader)null);
+			}
 			else
 			{
 				asset = (Object)Activator.CreateInstance(systemTypeInstance, true);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SVGImporter;
 
 public class ChangeLocalizedSprite : MonoBehaviour {
 	SpriteRenderer m_SpriteRenderer;

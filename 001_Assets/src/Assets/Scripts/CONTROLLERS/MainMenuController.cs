@@ -319,7 +319,7 @@ public class MainMenuController : MonoBehaviour
 
 		Curtain.localScale = new Vector3 (0.8f, 0.8f, 0.8f);
 		Curtain.localPosition = new Vector3 (0, 4.1f, 4);
-		if (GM.seshMode == GameManager.SessionMode.Citizen) //normal start
+		if (GM.seshMode == GameManager.SessionMode.FirstSelect) //normal start
 		{
 			menuMusicSectionA = true;
             menuMusicSectionB = false;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ChambaraInput;
-using XboxCtrlrInput;
 
 public abstract class ControllerManager
 {

@@ -12,7 +12,6 @@ using Settings;
 using UnityEngine;
 using UnityEngine.UI;
 
-using XInputDotNetPure;
 
 public class CharacterControllerChambara
     : MonoBehaviour, IPlayerInfo
@@ -485,7 +484,7 @@ public class CharacterControllerChambara
             sherukin.sherukin_mat = c._deadMaterial;
             sherukinUIArm.transform.position = originalSherukinUITransform.position;
             sherukinUIArm.transform.rotation = originalSherukinUITransform.rotation;
-            if (GM.mode == GameManager.GameMode.Default)
+            if (GM.mode == GameManager.GameMode.None)
             {
                 UICam.SetActive(false);
             }
@@ -2668,7 +2667,7 @@ public class CharacterControllerChambara
                         AudioManager.PostEvent("Play_sfx_sword_" + myMods.myModifier.sword.ToString(), this.gameObject);
                         AudioManager.PostEvent("Play_sfx_featherBurst_" + myMods.myModifier.featherBurst.ToString(), this.gameObject);
                         TC.gotHit = true;
-                        if (GM.mode == GameManager.GameMode.Default || 
+                        if (GM.mode == GameManager.GameMode.None || 
                             GM.mode == GameManager.GameMode.Timed || 
                             GM.mode == GameManager.GameMode.Endless)
                         {

@@ -1,0 +1,11 @@
+/// <summary>
+/// The achievements a player can earn.
+/// </summary>
+public enum Achievement
+{
+	Chambara,
+	BlindSamurai,
+	FlyBird,
+	EyesOnTheBackOfYourHead,
+	ScaredCrowNoMore
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A direction to move the selection in a menu.
+/// </summary>
+public enum Dir {
+	left,
+	up,
+	right,
+	down
+}

@@ -1,4 +1,0 @@
-namespace UnityEngine { }
-namespace UnityEngine.UI { }
-namespace InControl { }
-namespace UnityStandardAssets.ImageEffects { }
