@@ -78,6 +78,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.Reset();
+			ResetInput();
 			Errors.Clear();
 			QuitRequested = false;
 		}
