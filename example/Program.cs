@@ -80,18 +80,19 @@ namespace Chambara.Example
 						break;
 					}
 				}
-				catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException)
+				catch (Exception e)
 				{
-					Console.WriteLine("? " + line + ": " + e.Message);
+					// A mistyped command (unknown key, missing argument, no such pad): say so and go on.
+					Console.WriteLine("? " + line + ": " + e.GetType().Name + ": " + e.Message);
 				}
 			}
 			return 0;
 		}
 
 		/// <summary>
-		/// Runs one command; false for quit.
+		/// Runs one command line (the tests drive the game with it too); false for quit.
 		/// </summary>
-		static bool Run(string line)
+		public static bool Run(string line)
 		{
 			string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			switch (w[0].ToLowerInvariant())
