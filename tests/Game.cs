@@ -33,6 +33,17 @@ static class Game
 	/// <summary>The screen listing's lines.</summary>
 	public static string Screen() { return string.Join("\n", Host.Screen()); }
 
+	/// <summary>A private field of a game object (the state a script keeps to itself).</summary>
+	public static object Get(object target, string field)
+	{
+		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			if (f != null) return f.GetValue(target);
+		}
+		throw new System.MissingFieldException(target.GetType().Name, field);
+	}
+
 	/// <summary>Fails on any error or exception the engine logged.</summary>
 	public static void NoErrors() { Assert.Empty(Host.Errors); }
 }
