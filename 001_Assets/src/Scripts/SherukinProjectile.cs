@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The thrown shuriken (the snare). Sherukin.Throw gives it its velocity and its thrower; while live
-/// it flies, and the first opponent it reaches is ensnared. When it hits anything else (or after
-/// ensnaring) it drops: it is no longer live, and it lies on the ground until a player picks it up.
+/// it flies, and the first opponent it reaches (his body or his "PlayerHitbox", not his other triggers)
+/// is ensnared; the thrower and his teammate are not. When it hits anything solid (or after ensnaring)
+/// it drops: it is no longer live, and it lies on the ground until a player picks it up.
 /// </summary>
 [RequireComponent(typeof(Rigidbody))]
 public class SherukinProjectile : MonoBehaviour
@@ -25,8 +26,12 @@ public class SherukinProjectile : MonoBehaviour
 		{
 			return;
 		}
+		if (!other.CompareTag("PlayerHitbox"))
+		{
+			return;
+		}
 		CharacterControllerChambara character = other.GetComponentInParent<CharacterControllerChambara>();
-		if (character != null && !IsParent(character))
+		if (character != null && IsOpponent(character))
 		{
 			Ensnare(character);
 			Land();
@@ -44,7 +49,7 @@ public class SherukinProjectile : MonoBehaviour
 		{
 			return; // the thrower's own body: fly on
 		}
-		if (character != null)
+		if (character != null && IsOpponent(character))
 		{
 			Ensnare(character);
 		}
@@ -62,6 +67,15 @@ public class SherukinProjectile : MonoBehaviour
 	bool IsParent(CharacterControllerChambara character)
 	{
 		return character != null && parent != null && character.gameObject == parent.gameObject;
+	}
+
+	/// <summary>
+	/// A player of the other team than the thrower's.
+	/// </summary>
+	bool IsOpponent(CharacterControllerChambara character)
+	{
+		CharacterControllerChambara thrower = parent != null ? parent.GetComponent<CharacterControllerChambara>() : null;
+		return !IsParent(character) && (thrower == null || character.PlayerTeam != thrower.PlayerTeam);
 	}
 
 	/// <summary>

@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<InvokeCall> invokes = new List<InvokeCall>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static AsyncOperation pendingLoad;
 		static float fixedAccumulator;
@@ -69,7 +69,7 @@ namespace UnityEngine
 
 		static MethodInfo Find(Type type, string name)
 		{
-			string key = type.FullName + "." + name;
+			var key = (type, name);
 			if (methods.TryGetValue(key, out MethodInfo m)) return m;
 			for (Type t = type; t != null && t != typeof(Object) && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)

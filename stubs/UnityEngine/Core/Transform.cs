@@ -116,9 +116,10 @@ namespace UnityEngine
 
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		/// <summary>Turns towards target; nothing when there is none (null or destroyed).</summary>
+		public void LookAt(Transform target) { LookAt(target, Vector3.up); }
 
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+		public void LookAt(Transform target, Vector3 worldUp) { if (target) LookAt(target.position, worldUp); }
 
 		/// <summary>The descendant at that path ("a/b"), active or not.</summary>
 		public Transform Find(string path)

@@ -37,7 +37,8 @@ namespace UnityEngine
 
 		public Collider collider { get; internal set; }
 
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		/// <summary>The transform of the hit collider's rigidbody, or of the collider when it has none.</summary>
+		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : collider != null ? collider.transform : null; } }
 
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}

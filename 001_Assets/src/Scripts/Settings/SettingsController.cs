@@ -89,6 +89,7 @@ namespace Settings
                         if (focusedSetting.property == "ToStage")
                         {
                             escapeSettings = true;
+                            PostSetSettings();
                         }
                     }
                     else

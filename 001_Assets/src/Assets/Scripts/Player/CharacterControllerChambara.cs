@@ -1287,7 +1287,7 @@ public class CharacterControllerChambara
             {
                 //make 3rd person view smaller
                 t_cam.rect = new Rect(0f, 0.5f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31); 
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31); 
                 t_cam.RenderWithShader(TeamShader, "RenderType");
 
                 t_camObj.SetActive(false);
@@ -1315,7 +1315,7 @@ public class CharacterControllerChambara
             if (playerInfo.ID == 2)
             {
                 t_cam.rect = new Rect(0f, 0f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31);
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31);
                 t_cam.RenderWithShader(TeamShader, "");
 
                 t_camObj.SetActive(false);
@@ -1324,7 +1324,7 @@ public class CharacterControllerChambara
             if (playerInfo.ID == 3)
             {
                 t_cam.rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31);
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31);
                 t_cam.RenderWithShader(TeamShader, "RenderType");
 
                 t_camObj.SetActive(false);
@@ -1340,7 +1340,7 @@ public class CharacterControllerChambara
             {
                 //make 3rd person view smaller
                 t_cam.rect = new Rect(0f, 0.5f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31);
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31);
                 t_cam.RenderWithShader(TeamShader, "RenderType");
 
                 t_camObj.SetActive(false);
@@ -1360,7 +1360,7 @@ public class CharacterControllerChambara
             if (playerInfo.ID == 2)
             {
                 t_cam.rect = new Rect(0f, 0f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31);
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31);
                 t_cam.RenderWithShader(TeamShader, "");
 
                 t_camObj.SetActive(false);
@@ -1369,7 +1369,7 @@ public class CharacterControllerChambara
             if (playerInfo.ID == 3)
             {
                 t_cam.rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
-                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4) + "PlayerModel") & 31);
+                t_cam.cullingMask |= 1 << (LayerMask.NameToLayer("P" + ((playerInfo.ID + 2) % 4 + 1) + "PlayerModel") & 31);
                 t_cam.RenderWithShader(TeamShader, "RenderType");
 
                 t_camObj.SetActive(false);
