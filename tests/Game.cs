@@ -19,6 +19,11 @@ static class Game
 		Host.PersistentDataPath = dataFolder ?? Directory.CreateTempSubdirectory("chambara").FullName;
 		Host.Language = language;
 		Host.Seed(1);
+		// A new process starts without the last run's localization tables (kept in static dictionaries).
+		foreach (var f in typeof(LocalizationFileManager).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+		{
+			(f.GetValue(null) as System.Collections.IDictionary)?.Clear();
+		}
 		ChambaraScenes.Register();
 		Host.Start(ChambaraScenes.BootScene);
 		Host.Step(frames);
