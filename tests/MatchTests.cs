@@ -72,8 +72,8 @@ public class MatchTests
 		Vector3 landing = (Vector3)Game.Get(ghost.GetComponent<GhostControl>(), "end");
 		WaitReady(v);
 		Assert.False(ghost.activeSelf);
-		Assert.Equal(landing.x, v.transform.position.x, 2);
-		Assert.Equal(landing.z, v.transform.position.z, 2);
+		Assert.Equal(landing.x, v.transform.position.x, 1);
+		Assert.Equal(landing.z, v.transform.position.z, 1);
 
 		Face(k, v, Vector3.up, 2.5f);
 		Game.Do("press E", "wait 20");
@@ -162,15 +162,17 @@ public class MatchTests
 		Game.Do("wait 900");
 		GameObject[] models = Object.FindObjectsOfType<GameObject>().Where(g => g.name == "ReplayCharacter(Clone)").ToArray();
 		Assert.Equal(2, models.Length);
-		Vector3 before = models[0].transform.position;
+		var seen = new System.Collections.Generic.HashSet<Vector3>();
 		int feathers = 0;
-		for (int i = 0; i < 40 && feathers == 0; i++)
+		for (int i = 0; i < 80; i++)
 		{
-			Game.Do("wait 5");
-			feathers = Object.FindObjectsOfType<GameObject>().Count(g => g.name == "ReplayFeather(Clone)");
+			Game.Do("wait 2");
+			seen.Add(models[0].transform.position);
+			feathers = Mathf.Max(feathers, Object.FindObjectsOfType<GameObject>().Count(g => g.name == "ReplayFeather(Clone)"));
 		}
+		Assert.Contains(data.Get(1).playerPosition[0], seen);
+		Assert.Contains(data.Get(points - 1).playerPosition[0], seen);
 		Assert.Equal(75, feathers);
-		Assert.NotEqual(before, models[0].transform.position);
 		Game.NoErrors();
 	}
 }

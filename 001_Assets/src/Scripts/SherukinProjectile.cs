@@ -56,12 +56,16 @@ public class SherukinProjectile : MonoBehaviour
 		Land();
 	}
 
+	/// <summary>
+	/// Snares the opponent; the shuriken then drops past him to the ground at his feet.
+	/// </summary>
 	void Ensnare(CharacterControllerChambara character)
 	{
 		if (character.isAlive)
 		{
 			character.Ensnare();
 		}
+		Physics.IgnoreCollision(GetComponent<Collider>(), character.GetComponent<Collider>());
 	}
 
 	bool IsParent(CharacterControllerChambara character)
