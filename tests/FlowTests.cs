@@ -193,6 +193,21 @@ public class FlowTests
 	}
 
 	[Fact]
+	public void ALoaderInTheSceneShowsItselfAndLoadsItsSceneOnceTheGameManagerMayLoad()
+	{
+		Game.Boot();
+		GameObject loader = new GameObject("Loader", typeof(UnityEngine.UI.Image));
+		loader.GetComponent<UnityEngine.UI.Image>().enabled = false;
+		loader.AddComponent<Loader>();
+		Game.Do("wait 5");
+		Assert.False(loader.GetComponent<UnityEngine.UI.Image>().enabled);
+		GameManager.Instance.SetCanLoad(true);
+		Game.Do("wait 1");
+		Assert.True(loader.GetComponent<UnityEngine.UI.Image>().enabled);
+		Until(() => Application.loadedLevelName == ChambaraScenes.EndTourScene);
+	}
+
+	[Fact]
 	public void GameEndTurnsThePlayersBlackAndWhiteTheyThrowFeathersThenTheTitle()
 	{
 		Game.Boot();
