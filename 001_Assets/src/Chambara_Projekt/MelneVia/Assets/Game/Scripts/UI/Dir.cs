@@ -7,3 +7,23 @@ public enum Dir {
 	right,
 	down
 }
+
+/// <summary>
+/// Picks, of an element's neighbours, the one in a direction.
+/// </summary>
+public static class DirNeighbour {
+	public static UIChambaraElement Pick(this Dir dir, UIChambaraElement left, UIChambaraElement up, UIChambaraElement right, UIChambaraElement down)
+	{
+		switch (dir)
+		{
+			case Dir.left:
+				return left;
+			case Dir.up:
+				return up;
+			case Dir.right:
+				return right;
+			default:
+				return down;
+		}
+	}
+}

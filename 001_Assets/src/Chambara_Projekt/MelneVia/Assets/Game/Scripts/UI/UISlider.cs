@@ -63,17 +63,7 @@ public class UISlider : UIChambaraElement {
 			return null;
 		}
 
-		switch (dir)
-		{
-			case Dir.left:
-				return left;
-			case Dir.up:
-				return up;
-			case Dir.right:
-				return right;
-			default:
-				return down;
-		}
+		return dir.Pick(left, up, right, down);
 	}
 
 	public override void OnInteract()

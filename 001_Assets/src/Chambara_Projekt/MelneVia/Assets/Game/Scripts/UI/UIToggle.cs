@@ -25,17 +25,7 @@ public abstract class UIToggle : UIChambaraElement {
 
 	public override UIChambaraElement NavigateDir(Dir dir)
 	{
-		switch (dir)
-		{
-			case Dir.left:
-				return left;
-			case Dir.up:
-				return up;
-			case Dir.right:
-				return right;
-			default:
-				return down;
-		}
+		return dir.Pick(left, up, right, down);
 	}
 
 	public override void OnInteract()
