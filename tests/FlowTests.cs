@@ -208,7 +208,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void GameEndTurnsThePlayersBlackAndWhiteTheyThrowFeathersThenTheTitle()
+	public void GameEndTurnsThePlayersBlackAndWhiteTheirFeatherMissilesColourTheMeshesThenTheTitle()
 	{
 		Game.Boot();
 		PlayTour(2);
@@ -221,15 +221,29 @@ public class FlowTests
 		CharacterControllerChambara[] players = UnityEngine.Object.FindObjectsOfType<CharacterControllerChambara>();
 		Assert.Equal(2, players.Length);
 		Assert.All(players, p => Assert.True(p.isEnding));
-		Game.Do("hold Mouse0", "wait 30", "release Mouse0");
-		Assert.Single(players, p => p.GetComponent<GameEndPlayerScript>().throwPressed);
-		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("FeatherMissile"));
-		// Thirteen meshes coloured (no class of the project counts them: see the report), two seconds, the title.
-		GameEndManagerScript.Instance.meshesColored = 13;
-		Game.Do("wait 110");
+		GameEndManagerScript end = GameEndManagerScript.Instance;
+		GameObject[] meshes = (GameObject[])end.possibleMeshes.Clone();
+		// The keyboard's player (black) throws at the pillar ahead; the pad's (white) throws between two pillars: a miss.
+		Game.Do("hold Mouse0", "wait 5", "release Mouse0", "padhold 0 RightTrigger", "wait 5", "padrelease 0 RightTrigger", "wait 180");
+		Assert.Equal(1, end.meshesColored);
+		Assert.Single(meshes, m => m.GetComponent<Renderer>().sharedMaterial == colors._PlayerBlack);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("FeatherMissile"));
+		// The pad's player turns to the left end of the row, then throws along it, turning right between throws.
+		Game.Do("stick 0 right -1 0", "wait 18", "stick 0 right 0 0", "wait 30");
+		for (int i = 0; i < 40 && end.meshesColored < 13; i++)
+		{
+			Game.Do("padhold 0 RightTrigger", "wait 5", "padrelease 0 RightTrigger");
+			for (int f = 0; f < 90 && end.meshesColored < 13; f++) Game.Do("wait 1");
+			Game.Do("stick 0 right 1 0", "wait 1", "stick 0 right 0 0", "wait 10");
+		}
+		Assert.Equal(13, end.meshesColored);
+		Assert.Equal(12, meshes.Count(m => m.GetComponent<Renderer>().sharedMaterial == colors._PlayerWhite));
+		Game.Do("wait 100");
 		Assert.Equal(ChambaraScenes.EndTourScene, Application.loadedLevelName);
 		Game.Do("wait 20");
 		Assert.Equal(ChambaraScenes.TitleScene, Application.loadedLevelName);
+		Game.Do("wait 200", "press D");
+		Assert.Equal("middle", Game.Get(UnityEngine.Object.FindObjectOfType<MainMenuController>(), "mainMenuSelection").ToString());
 		Game.NoErrors();
 	}
 }

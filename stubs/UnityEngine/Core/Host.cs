@@ -83,11 +83,17 @@ namespace UnityEngine
 			QuitRequested = false;
 		}
 
-		/// <summary>The screen as text: each active object of the scene with its position, and the text or sprite it shows.</summary>
+		/// <summary>The screen as text: each active object of the scene with its position, the text or sprite it shows and its renderer's colour.</summary>
 		public static IEnumerable<string> Screen()
 		{
 			foreach (GameObject root in Engine.AllSceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
 				foreach (string line in Describe(root.transform, 0)) yield return line;
+		}
+
+		/// <summary>A colour as RRGGBB.</summary>
+		static string Hex(Color c)
+		{
+			return string.Format("{0:X2}{1:X2}{2:X2}", (int)(Mathf.Clamp01(c.r) * 255f + 0.5f), (int)(Mathf.Clamp01(c.g) * 255f + 0.5f), (int)(Mathf.Clamp01(c.b) * 255f + 0.5f));
 		}
 
 		static IEnumerable<string> Describe(Transform t, int depth)
@@ -101,6 +107,7 @@ namespace UnityEngine
 				if (text != null) line += " \"" + text.GetValue(c) + "\"";
 				PropertyInfo sprite = c.GetType().GetProperty("sprite");
 				if (sprite != null && sprite.GetValue(c) is Object s && s) line += " [" + s.name + "]";
+				if (c is Renderer r && r.sharedMaterial != null) line += " #" + Hex(r is SpriteRenderer sr ? sr.color : r.sharedMaterial.color);
 			}
 			yield return line;
 			foreach (Transform child in t.children.ToList())
