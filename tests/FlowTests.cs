@@ -193,6 +193,18 @@ public class FlowTests
 	}
 
 	[Fact]
+	public void SkipOnTheLastStageOfAOneStageTourLeavesATitleThatTakesInput()
+	{
+		Game.Boot();
+		PlayTour(1);
+		Game.Do(Skip);
+		Game.Do("wait 200", "press D");
+		Assert.Equal(ChambaraScenes.TitleScene, Application.loadedLevelName);
+		Assert.Equal("middle", Game.Get(UnityEngine.Object.FindObjectOfType<MainMenuController>(), "mainMenuSelection").ToString());
+		Game.NoErrors();
+	}
+
+	[Fact]
 	public void ALoaderInTheSceneShowsItselfAndLoadsItsSceneOnceTheGameManagerMayLoad()
 	{
 		Game.Boot();

@@ -109,10 +109,15 @@ public class MatchTests
 		Assert.NotEqual(0, teamMask & (1 << LayerMask.NameToLayer("P1PlayerModel")));
 		Assert.Equal(0, teamMask & (1 << 31));
 
+		// The victim's teammate stands nearer to it than the striker: the kill is still the striker's.
 		CharacterControllerChambara k = P(0), v = Enumerable.Range(1, 3).Select(P).First(c => c.PlayerTeam != k.PlayerTeam);
+		CharacterControllerChambara w = Enumerable.Range(1, 3).Select(P).First(c => c != v && c.PlayerTeam == v.PlayerTeam);
 		Face(k, v, Vector3.up, 2.5f);
-		Game.Do("press E", "wait 10");
+		Place(w, v.transform.position + Vector3.right * 1.5f, Vector3.forward);
+		Game.Do("press E", "wait 20");
 		Assert.False(v.isAlive);
+		ReplayData data = mm.GetComponent<ReplayTracker>().RData;
+		Assert.Equal(0, Enumerable.Range(0, data.Count()).SelectMany(i => data.Get(i).Events).OfType<DeathEventData>().Single().killerPlayer);
 		Assert.Equal(1, Score(mm, k.PlayerTeam));
 		ScoreboardUI board = k.PlayerTeam == 1 ? mm.UI.p4scoreboard_left : mm.UI.p4scoreboard_right;
 		Assert.Equal(board.pip_active, board.pips[0].sprite);

@@ -172,10 +172,12 @@ public class MenuTests
 		Game.Boot(dataFolder: data);
 		Game.Do("press D", "press D", "press Return", "wait 200");
 		Game.Do("press Return", "press S", "press Return", "press A", "press A", "press Tab");
-		Game.Do("press S", "press S", "press S", "press Return", "press Return", "press Tab", "press Tab", "wait 2");
+		Game.Do("press S", "press S", "press Return", "press A", "press A", "press A", "press A", "press Tab");
+		Game.Do("press S", "press Return", "press Return", "press Tab", "press Tab", "wait 2");
 		Assert.Equal("main", State);
 		Assert.Equal(0, GameSettings.isFeathers.value);
 		Assert.Equal(10f, AkSoundEngine.RTPCValues["Vol_Master"]);
+		Assert.Equal(0f, AkSoundEngine.RTPCValues["Vol_SFX"]);
 		Assert.Equal(8, GM.RandomStageList.Count);
 		Assert.DoesNotContain(GM.RandomStageList, s => s.SceneName == "Festival");
 		Assert.Equal(0, PlayerPrefs.GetInt("kIncludeStage_Festival"));
@@ -184,6 +186,7 @@ public class MenuTests
 		Game.Boot(dataFolder: data);
 		Assert.Equal(10f, AkSoundEngine.RTPCValues["Vol_Master"]);
 		Assert.Equal(20f, AkSoundEngine.RTPCValues["Vol_MX"]);
+		Assert.Equal(0f, AkSoundEngine.RTPCValues["Vol_SFX"]);
 		Assert.False(Object.FindObjectOfType<UISettingsMenu>().feathersToggle.toggle.isOn);
 		Assert.DoesNotContain(GM.RandomStageList, s => s.SceneName == "Festival");
 		Game.NoErrors();

@@ -237,6 +237,7 @@ public class MainMenuController : MonoBehaviour
 	{
 		GM = GameManager.Instance;
 		CM = GM.CM;
+		Time.timeScale = 1;	// a Skip into the title stopped time (PauseController)
 
         stageSelectOffset += offsetNum;
 		GM.InitializeStageList (levelList);

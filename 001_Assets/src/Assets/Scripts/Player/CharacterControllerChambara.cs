@@ -810,7 +810,7 @@ public class CharacterControllerChambara
             {
                 var otherPlayerObj = PlayerManager.Instance.playerObjects[i];
                 // ignore self, ignore teammate, ignore null
-                if (i != this.playerInfo.ID && i != ((this.playerInfo.ID + 2) % 4) && otherPlayerObj != null)
+                if (i != this.playerInfo.ID && i != PlayerTeamBitMask.GetTeammateID(this.playerInfo.ID) && otherPlayerObj != null)
                 {
                     float d = Vector3.SqrMagnitude(this.transform.position - otherPlayerObj.transform.position);
                     if (d < closestDistance)

@@ -22,10 +22,14 @@ public class UISlider : UIChambaraElement {
 	bool hasFocus = false;
 
 	/// <summary>
-	/// Sets the slider, which calls its listeners.
+	/// Sets the slider and calls its listeners, also when the value is already there (a restored level of 0).
 	/// </summary>
 	public void SetSlider(float value)
 	{
+		if (slider.value == value)
+		{
+			slider.onValueChanged.Invoke(value);
+		}
 		slider.value = value;
 	}
 
