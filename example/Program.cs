@@ -28,10 +28,10 @@ namespace Chambara.Example
 	/// </code>
 	/// Every input command is followed by one frame, so that its effect is seen at once; press and pad are a
 	/// down frame and an up frame, so the same key can be pressed again by the next command. A frame is
-	/// Host.FrameTime (1/60 s). KEY is a UnityEngine.KeyCode name (W, Space, Return, UpArrow, Escape, ...).
+	/// Host.FrameTime (1/60 s). KEY is a UnityEngine.KeyCode name (W, Space, Return, UpArrow, Escape, ...) or a digit.
 	/// Empty lines and lines starting with '#' are skipped. The end of the input, "quit" or the game's
 	/// Application.Quit end the program.
-	/// Arguments: [DATA_FOLDER] [--seed N] [--language English|Spanish|French]: DATA_FOLDER is
+	/// Arguments: [DATA_FOLDER] [--seed N] [--language English|Spanish|French|other]: DATA_FOLDER is
 	/// Application.persistentDataPath (default: the user's local application data folder/Chambara), where
 	/// PlayerPrefs are kept; the seed (default 0) makes a run repeatable; the language defaults to the system's.
 	/// </summary>
@@ -50,7 +50,11 @@ namespace Chambara.Example
 				}
 				else if (args[i] == "--language" && i + 1 < args.Length)
 				{
-					language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i], true);
+					// A language the game has no table for reaches it as one the engine does not know.
+					if (!Enum.TryParse(args[++i], true, out language))
+					{
+						language = SystemLanguage.Unknown;
+					}
 				}
 				else
 				{
@@ -166,9 +170,12 @@ namespace Chambara.Example
 			return true;
 		}
 
+		/// <summary>
+		/// A KeyCode by name; a digit is its key on the top row (9 is Alpha9).
+		/// </summary>
 		static KeyCode Key(string name)
 		{
-			return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+			return (KeyCode)Enum.Parse(typeof(KeyCode), name.Length == 1 && char.IsDigit(name[0]) ? "Alpha" + name : name, true);
 		}
 
 		static InputControlType Button(string name)

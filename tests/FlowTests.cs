@@ -181,6 +181,7 @@ public class FlowTests
 			Assert.Equal(ChambaraScenes.Stages[i], Application.loadedLevelName);
 			Assert.Equal(gm.tourStages[i].colors._dark, colors._Black.color);
 			Assert.Equal(gm.tourStages[i].colors._light, colors._White.color);
+			Assert.Same(colors._Black, GameObject.Find("WallNorth").GetComponent<Renderer>().sharedMaterial);
 			if (i < stages - 1) Game.Do(Skip);
 		}
 		// The last match over (as the match end menu's Next): the scene's loading screen, then the next scene.
@@ -239,6 +240,7 @@ public class FlowTests
 		Game.Do("hold Mouse0", "wait 5", "release Mouse0", "padhold 0 RightTrigger", "wait 5", "padrelease 0 RightTrigger", "wait 180");
 		Assert.Equal(1, end.meshesColored);
 		Assert.Single(meshes, m => m.GetComponent<Renderer>().sharedMaterial == colors._PlayerBlack);
+		Assert.Contains("Pillar8 (-1.5, 3, 0) #000000", Game.Screen());
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("FeatherMissile"));
 		// The pad's player turns to the left end of the row, then throws along it, turning right between throws.
 		Game.Do("stick 0 right -1 0", "wait 18", "stick 0 right 0 0", "wait 30");

@@ -67,6 +67,10 @@ public class MatchTests
 		Assert.Equal(0, Score(mm, v.PlayerTeam));
 		Assert.True(matchPoint.gameObject.activeSelf);
 		Game.Do("wait 60");
+		// The burst spreads and falls (the feathers pass through each other and the players); the paint sticks to the ground.
+		Vector3[] burst = Object.FindObjectsOfType<FeatherScript>().Select(f => f.transform.position).ToArray();
+		Assert.True(burst.Max(f => Vector3.Distance(f, burst[0])) > 1f);
+		Assert.All(Object.FindObjectsOfType<FastFeather>(), f => Assert.True(f.transform.position.y < 0.2f));
 		GameObject ghost = (GameObject)Game.Get(v, "ghost");
 		Assert.True(ghost.activeSelf);
 		Vector3 landing = (Vector3)Game.Get(ghost.GetComponent<GhostControl>(), "end");

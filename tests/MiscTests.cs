@@ -56,9 +56,13 @@ public class LocalizationTests
 	}
 
 	[Fact]
-	public void AnUnknownSystemLanguageFallsBackToEnglishAndAMissingKeyShowsMissing()
+	public void ALanguageWithoutATableFallsBackToEnglishAndAMissingKeyShowsMissing()
 	{
-		Game.Boot(language: SystemLanguage.Unknown);
+		// The start program given a language the game has no table for.
+		Game.Boot(0);
+		Host.Reset();
+		System.Console.SetIn(new StringReader("wait 300\nquit\n"));
+		Chambara.Example.Program.Main(new[] { Host.PersistentDataPath, "--language", "German" });
 		Assert.Contains("Unable to retrieve current system language Unknown", Assert.Single(Host.Errors));
 		Assert.Equal("Play", Camera.main.transform.Find("ButtonPlay/Label").GetComponent<TextMesh>().text);
 		Assert.Equal("[MISSING]", LocalizationFileManager.GetLocalizedString("NO_SUCH_KEY"));
@@ -315,7 +319,7 @@ public class CameraTests
 	}
 
 	[Fact]
-	public void IsoCameraKeysTurnItAndARopeCarriesItsLanternAndSwingsWithAPlayer()
+	public void IsoCameraKeysTurnItAndARopeCarriesItsLanternSwingsWithAPlayerAndComesBack()
 	{
 		CharacterControllerChambara player = Play.Instant()[0];
 		Transform iso = GameObject.Find("IsoCameraPivot").transform;
@@ -326,9 +330,14 @@ public class CameraTests
 
 		Rigidbody rope = GameObject.Find("Rope").GetComponent<Rigidbody>();
 		Assert.Same(rope, GameObject.Find("Lantern(Clone)").GetComponent<FixedJoint>().connectedBody);
-		rope.transform.position = player.transform.position + player.transform.forward * 3f;
-		Game.Do("hold W", "wait 30", "release W");
-		Assert.True(Vector3.Dot(rope.velocity, player.transform.forward) > 10f, "the rope swings away with the player's push");
+		// A jump through the rope pushes it up; its spring brings it back, the lantern with it.
+		Vector3 hung = rope.transform.position;
+		MatchTests.Place(player, new Vector3(hung.x, 1f, hung.z), Vector3.forward);
+		Game.Do("wait 30", "press Space", "wait 20");
+		Assert.True(rope.transform.position.y > hung.y + 2f, "the rope swings away with the player's push");
+		Game.Do("wait 600");
+		Assert.True(Vector3.Distance(rope.transform.position, hung) < 0.2f, "the rope comes back");
+		Assert.True(Vector3.Distance(GameObject.Find("Lantern(Clone)").transform.position, hung) < 0.2f);
 		Game.NoErrors();
 	}
 
@@ -358,7 +367,7 @@ public class CameraTests
 		Assert.Equal("Credits_2", page.sprite.name);
 		Game.Do("press L", "press L");
 		Assert.Equal("Credits_1", page.sprite.name);
-		Game.Do("press Alpha9", "wait 300");
+		Game.Do("press 9", "wait 300");
 		Assert.Equal(ChambaraScenes.BootScene, Application.loadedLevelName);
 		Assert.Equal("main", Game.Get(Object.FindObjectOfType<MainMenuController>(), "menuProgress").ToString());
 		Game.NoErrors();

@@ -17,6 +17,7 @@ namespace UnityEngine
 		const float Skin = 0.01f;
 
 		static readonly HashSet<long> ignored = new HashSet<long>();
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
 		static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
 
 		/// <summary>A touching pair of one step: the middle of the boxes' overlap, and the normal as seen from a (pointing from b towards a).</summary>
@@ -34,6 +35,13 @@ namespace UnityEngine
 		{
 			if (ignore) ignored.Add(Key(collider1, collider2));
 			else ignored.Remove(Key(collider1, collider2));
+		}
+
+		/// <summary>Makes the colliders of the two layers pass through each other (or collide again): the layer collision matrix.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			if (ignore) ignoredLayers.Add(LayerKey(layer1, layer2));
+			else ignoredLayers.Remove(LayerKey(layer1, layer2));
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -114,11 +122,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One fixed step: rigidbodies and fixed joints move, solid boxes are pushed apart, then the collision and trigger
+		/// One fixed step: springs pull, rigidbodies and fixed joints move, solid boxes are pushed apart, then the collision and trigger
 		/// messages for the pairs that began, went on or ended touching are sent.
 		/// </summary>
 		internal static void Simulate(float dt)
 		{
+			foreach (SpringJoint spring in Object.FindObjectsOfType<SpringJoint>()) spring.Pull();
 			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Integrate(dt);
 			foreach (FixedJoint joint in Object.FindObjectsOfType<FixedJoint>()) joint.Hold();
 
@@ -139,7 +148,7 @@ namespace UnityEngine
 				{
 					Collider a = all[i], b = all[j];
 					Rigidbody ra = bodies[i], rb = bodies[j];
-					if ((ra == null && rb == null) || ra == rb || ignored.Contains(Key(a, b))) continue;
+					if ((ra == null && rb == null) || ra == rb || ignored.Contains(Key(a, b)) || ignoredLayers.Contains(LayerKey(a.gameObject.layer, b.gameObject.layer))) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					bool dynamicA = ra != null && !ra.isKinematic, dynamicB = rb != null && !rb.isKinematic;
 					if (!trigger && !dynamicA && !dynamicB) continue;
@@ -228,6 +237,8 @@ namespace UnityEngine
 			int x = a.GetInstanceID(), y = b.GetInstanceID();
 			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
 		}
+
+		static int LayerKey(int layer1, int layer2) { return Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2); }
 
 		static float Get(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
 
