@@ -127,8 +127,13 @@ public class FlowTests
 		Assert.Equal(0, GameManager.Instance.getPlayersControlNum(inverted));
 		CharacterControllerChambara player = UnityEngine.Object.FindObjectsOfType<CharacterControllerChambara>().Single(c => c.playerInfo.ID == inverted);
 		Assert.True(player.GetComponentInChildren<SimpleSmoothMouseLook>().invertY);
-		// Controls: pages right and left, back closes them.
-		Game.Do("press S", "press Return", "press D", "press D");
+		// Controls: the first page's frame eases to its place; pages right and left, back closes them.
+		Game.Do("press S", "press Return");
+		Transform frame = GameObject.Find("Page1_Frame").transform;
+		Assert.InRange(frame.localPosition.x, 0.01f, 0.15f);
+		Game.Do("wait 60");
+		Assert.InRange(frame.localPosition.x, 0.2f, 0.24f);
+		Game.Do("press D", "press D");
 		Assert.Equal(2, pause.curPageIndex);
 		Assert.True(pause.spritePages[2].pageSprites[2].gameObject.activeSelf);
 		Game.Do("press A");
@@ -148,6 +153,35 @@ public class FlowTests
 
 		Game.Do("press Escape", "press S", "press S", "press S", "press S", "press Return", "wait 200");
 		Assert.Equal(ChambaraScenes.TitleScene, Application.loadedLevelName);
+		Game.NoErrors();
+	}
+
+	[Fact]
+	public void AFifthPadIsLeftOutAndWhileAPadIsAwayTheOthersKeepTheirSlots()
+	{
+		Game.Boot();
+		for (int i = 0; i < 4; i++) Game.Do("connect Xbox 360 Controller");
+		ControllerManager cm = GameManager.Instance.CM;
+		Assert.Equal("P4", cm.GetUsernameByID(3));
+		Game.Do("disconnect 0");
+		Assert.Null(cm.GetUsernameByID(1));
+		Assert.Equal("P4", cm.GetUsernameByID(3));
+		Assert.Equal(3, cm.GetIDByUsername("P4"));
+		Game.NoErrors();
+	}
+
+	[Fact]
+	public void AFallOutOfTheTutorialArenaKillsThePlayerOnceAndHeRespawns()
+	{
+		CharacterControllerChambara player = Play.Tutorial();
+		var log = new System.Collections.Generic.List<string>();
+		Host.Output = log.Add;
+		player.transform.position = new Vector3(0f, -150f, 0f);
+		Game.Do("wait 5");
+		Assert.False(player.isAlive);
+		Assert.Equal(2, log.Count(l => l.Contains("PostEvent Play_sfx_plumage_")));
+		Game.Do("wait 600");
+		Assert.True(player.isAlive && player.transform.position.y > 0f);
 		Game.NoErrors();
 	}
 

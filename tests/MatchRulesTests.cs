@@ -8,11 +8,11 @@ using static MatchTests;
 public class MatchRulesTests
 {
 	[Theory]
-	[InlineData(new[] { 0, 1 }, -1, 0, 1)]
-	[InlineData(new[] { 0, 1, 0, 1 }, 2, 2, 1)]
-	[InlineData(new[] { 1, 0, 0, 1 }, 3, 3, 0)]
-	[InlineData(new[] { 0, 0, 1, 1 }, 1, 1, 2)]
-	public void TeamsGivePartnersTeammatesAndEachTeamsFirstPlayer(int[] teams, int partnerOf0, int teammateOf0, int firstOfTeam1)
+	[InlineData(new[] { 0, 1 }, -1, 0, 1, -1)]
+	[InlineData(new[] { 0, 1, 0, 1 }, 2, 2, 1, 1)]
+	[InlineData(new[] { 1, 0, 0, 1 }, 3, 3, 0, 0)]
+	[InlineData(new[] { 0, 0, 1, 1 }, 1, 1, 2, 2)]
+	public void TeamsGivePartnersTeammatesAndEachTeamsFirstPlayer(int[] teams, int partnerOf0, int teammateOf0, int firstOfTeam1, int partnerOfLast)
 	{
 		GameSettings.PlayerCount.value = teams.Length;
 		PlayerTeamBitMask.Reset();
@@ -22,6 +22,11 @@ public class MatchRulesTests
 		Assert.Equal(firstOfTeam1, PlayerTeamBitMask.GetPlayerIndex(1));
 		Assert.Equal(teams.Length == 4, PlayerTeamBitMask.IsPlayerIndexSet(3));
 		Assert.True(PlayerTeamBitMask.IsPlayerIndexSet(1));
+		// The slots nobody plays are on no team: a lone player of the right team has no partner.
+		int last = teams.Length - 1;
+		Assert.Equal(partnerOfLast, PlayerTeamBitMask.GetPartner(last));
+		Assert.Equal(partnerOfLast == -1 ? last : partnerOfLast, PlayerTeamBitMask.GetTeammateID(last));
+		Assert.True(PlayerTeamBitMask.IsValidPlayerConfiguration());
 	}
 
 	[Theory]
@@ -76,7 +81,8 @@ public class MatchRulesTests
 		Start(3, 5);
 		CharacterControllerChambara k = P(0), mate = P(PlayerTeamBitMask.GetPartner(0));
 		Face(k, mate, new Vector3(0f, 1f, -4f), 8f);
-		Game.Do("wait 5", "hold Mouse1", "wait 50", "release Mouse1", "wait 10");
+		// RightShift, the turn key's alternate, aims and throws as Mouse1 does.
+		Game.Do("wait 5", "hold RightShift", "wait 50", "release RightShift", "wait 10");
 		SherukinProjectile shuriken = Object.FindObjectOfType<SherukinProjectile>();
 		Assert.False(shuriken.isLive);
 		Assert.False((bool)Game.Get(mate, "snared"));

@@ -73,6 +73,9 @@ public class MatchTests
 		Assert.All(Object.FindObjectsOfType<FastFeather>(), f => Assert.True(f.transform.position.y < 0.2f));
 		GameObject ghost = (GameObject)Game.Get(v, "ghost");
 		Assert.True(ghost.activeSelf);
+		Assert.All(ghost.transform.Find("Cube").GetComponent<Renderer>().sharedMaterials, m => Assert.StartsWith("Transparent", m.name));
+		// The names have faded; their outlines stay black.
+		Assert.All(GameObject.Find("Player1NameTwoPlayer").transform.Cast<Transform>(), t => Assert.Equal(0f, t.GetComponent<MeshRenderer>().material.color.r + t.GetComponent<MeshRenderer>().material.color.g));
 		Vector3 landing = (Vector3)Game.Get(ghost.GetComponent<GhostControl>(), "end");
 		WaitReady(v);
 		Assert.False(ghost.activeSelf);
@@ -84,14 +87,50 @@ public class MatchTests
 		Assert.Equal(0.05f, Time.timeScale, 3);
 		Assert.False(matchPoint.gameObject.activeSelf);
 		Assert.False(mm.match_end_cam.activeSelf);
-		Game.Do("wait 900");
+		MatchEndMenu menu = mm.match_end_cam.GetComponent<MatchEndMenu>();
+		for (int i = 0; i < 900 && !menu.enabled; i++) Game.Do("wait 1");
+		// A choice before the menu's input delay is over is not taken.
+		Game.Do("press Return");
+		Assert.False((bool)Game.Get(menu, "selectionMade"));
+		Game.Do("wait 300");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(mm.match_end_cam.GetComponent<MatchEndMenu>().enabled);
 		Assert.Equal(k.PlayerTeam == 2, Game.Get(mm.match_end_cam.GetComponent<MatchEndMenu>(), "didRightWin"));
 		Assert.Contains("\"Next\"", Game.Screen());
 		Assert.Contains("\"Quit\"", Game.Screen());
-		Game.Do("press S", "press Return", "wait 200");
+		// Quit, then W: once chosen, the choice stays.
+		Game.Do("press S", "press Return", "press W", "wait 200");
 		Assert.Equal(ChambaraScenes.TitleScene, Application.loadedLevelName);
+		Game.NoErrors();
+	}
+
+	[Fact]
+	public void BurstFeathersFallAsFastAtAnyFrameRate()
+	{
+		Start(1, 5);
+		Face(P(0), P(1), Vector3.up, 2.5f);
+		Game.Do("press E", "wait 2");
+		FeatherScript feather = Object.FindObjectsOfType<FeatherScript>().First();
+		feather.transform.position = new Vector3(0f, 100f, 0f);
+		Game.Do("wait 90");
+		// Through one whole swing, at 60 then at 120 frames a second.
+		float[] fallen = new float[2];
+		try
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Host.FrameTime = 1f / (60 * (i + 1));
+				float y = feather.transform.position.y;
+				Host.Step(Mathf.RoundToInt(Mathf.PI / feather.swingSpeed / Host.FrameTime));
+				fallen[i] = y - feather.transform.position.y;
+			}
+		}
+		finally
+		{
+			Host.FrameTime = 1f / 60f;
+		}
+		Assert.True(feather.falling && fallen[0] > 1f);
+		Assert.InRange(fallen[1], fallen[0] * 0.97f, fallen[0] * 1.03f);
 		Game.NoErrors();
 	}
 

@@ -115,6 +115,10 @@ public class MenuTests
 	public void CharacterSelectAndModifiersStartTheTourWithThoseChoices()
 	{
 		ToCharacterSelect();
+		// Each marker shows its device's model.
+		Assert.True(GameObject.Find("P1Marker/KeyModel").GetComponent<Renderer>().enabled);
+		Assert.True(GameObject.Find("P2Marker/XboxModel").GetComponent<Renderer>().enabled);
+		Assert.False(GameObject.Find("P2Marker/EggModel").GetComponent<Renderer>().enabled);
 		Game.Do("press A", "stick 0 left 1 0", "stick 0 left 0 0", "press Q", "press Return", "wait 120");
 		Assert.Equal("setModifiers", State);
 		Game.Do("press D", "press S", "press D", "press Return");

@@ -178,6 +178,7 @@ public class BotTests
 		player.transform.position = bot.transform.position + ahead * 8f;
 		Host.Step(10);
 		Assert.Equal(4, bot.State);
+		Assert.Same(player.transform, Game.Get(bot, "LerpTo"));
 		Assert.Equal(Color.red, bot.Model.GetComponent<SkinnedMeshRenderer>().material.color);
 		Assert.True(bot.KillTrigger.activeSelf);
 		Host.Step(60);
@@ -234,10 +235,16 @@ public class PsvrTests
 		Main.ProcessAudioClip(clip);
 		Main.UpdatePSVR();
 		Assert.Equal("1 samples=480 peak=0.500", last);
+		// A stereo clip reaches the plug-in as one mono sample a frame, its channels averaged.
+		AudioClip stereo = AudioClip.Create("stereo", 240, 2, 48000, false);
+		stereo.SetData(Enumerable.Range(0, 480).Select(i => i % 2 == 0 ? 0.5f : 0.3f).ToArray(), 0);
+		Main.ProcessAudioClip(stereo);
+		Main.UpdatePSVR();
+		Assert.Equal("1 samples=240 peak=0.400", last);
 		Main.ProcessAudioClip(clip);
 		Main.TerminatePSVR();
 		Main.UpdatePSVR();
-		Assert.Equal(3, calls);
+		Assert.Equal(4, calls);
 		System.GC.KeepAlive(handler);
 	}
 }

@@ -45,7 +45,7 @@ public class FeatherScript : MonoBehaviour
                 transform.position += explosionDirection * explosionSpeed * Time.deltaTime;
             }
             transform.position = new Vector3(transform.position.x, transform.position.y
-                                             - (Mathf.Cos(Time.time * 2.0f * swingSpeed + Mathf.PI * 0.5f) + 2.0f) * fallSpeed, transform.position.z);
+                                             - (Mathf.Cos(Time.time * 2.0f * swingSpeed + Mathf.PI * 0.5f) + 2.0f) * fallSpeed * 60f * Time.unscaledDeltaTime, transform.position.z);
             transform.position = new Vector3(transform.position.x, transform.position.y - 0.5f * Time.deltaTime, transform.position.z);
             transform.GetChild(0).localPosition = new Vector3(transform.GetChild(0).localPosition.x, transform.GetChild(0).localPosition.y,
                                                              transform.GetChild(0).localPosition.z + Mathf.Cos(Time.time * swingSpeed) * 0.025f);

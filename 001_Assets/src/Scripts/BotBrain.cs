@@ -42,7 +42,7 @@ public class BotBrain : MonoBehaviour {
 
             if (hit.transform.tag == "Player")
             {
-                if (Physics.Raycast(transform.position, FrontRay, out hit, Mathf.Infinity, 8))
+                if (Physics.Raycast(transform.position, FrontRay, Mathf.Infinity, 8))
                 {
                 }
                 LerpTo = hit.transform;

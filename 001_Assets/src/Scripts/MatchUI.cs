@@ -268,7 +268,7 @@ public class MatchUI : MonoBehaviour {
                 
                 foreach (Transform child in playerName)
                 {
-                    faded = playerName.GetComponent<MeshRenderer>().material.color;
+                    faded = child.GetComponent<MeshRenderer>().material.color;
                     fadedAlpha = new Color(faded.r, faded.g, faded.b, 0);
 
                     child.GetComponent<MeshRenderer>().material.color = Color.Lerp(faded, fadedAlpha, 3f * Time.deltaTime);

@@ -48,9 +48,20 @@ namespace Sony
                 public static int ProcessAudioClip(AudioClip audioClip)
                 {
                     int numSamples = audioClip.samples;
-                    float[] data = new float[numSamples];
+                    int channels = audioClip.channels;
+                    float[] data = new float[numSamples * channels];
 
                     audioClip.GetData(data, 0);
+                    for (int i = 0; i < numSamples; i++)
+                    {
+                        //average each interleaved frame's channels into sample i (it comes before the frame)
+                        float sum = 0;
+                        for (int c = 0; c < channels; c++)
+                        {
+                            sum += data[i * channels + c];
+                        }
+                        data[i] = sum / channels;
+                    }
                     BeginPSVRProcessing(data, numSamples);
                     return 0;
                 }

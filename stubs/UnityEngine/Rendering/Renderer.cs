@@ -41,7 +41,7 @@ namespace UnityEngine
 			set { Assign(value); }
 		}
 
-		/// <summary>This renderer's own copies of all its materials (a new array each time).</summary>
+		/// <summary>This renderer's own copies of all its materials (a new array each time); setting it assigns the materials as they are.</summary>
 		public Material[] materials
 		{
 			get
@@ -49,6 +49,7 @@ namespace UnityEngine
 				for (int i = 0; i < shared.Length; i++) Own(i);
 				return (Material[])shared.Clone();
 			}
+			set { sharedMaterials = value; }
 		}
 
 		/// <summary>Replaces the material of the slot with a copy named "... (Instance)", once.</summary>

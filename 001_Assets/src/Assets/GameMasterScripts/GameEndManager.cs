@@ -49,6 +49,7 @@ public class GameEndManagerScript : MonoBehaviour
 		if(meshesColored > 12)
 		{
 			StartCoroutine("InitEndSequence");
+			enabled = false;
 		}
 	}
 

@@ -154,7 +154,7 @@ public class GameManager : MonoBehaviour
 			forcePauseLater = false;
 			pauseManager.forcePause();
 		}
-		for(int t = 0; t < 4; t++) {
+		for(int t = 0; t < 4 && CM != null; t++) {
 			CM.PadIsConnected(t);
 		}
 	}

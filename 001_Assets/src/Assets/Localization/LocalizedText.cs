@@ -51,7 +51,7 @@ public class LocalizedText : MonoBehaviour {
 		numLinesNewTextMesh /= baseMsg.Split (System.Environment.NewLine.ToCharArray ()).Length;
 
 		result = Mathf.Min (result, 1);
-		return Mathf.RoundToInt (baseFontSize * result * numLinesNewTextMesh);
+		return Mathf.RoundToInt (baseFontSize * result / Mathf.Max (numLinesNewTextMesh, 1));
 	}
 
 	private class DisplayText {

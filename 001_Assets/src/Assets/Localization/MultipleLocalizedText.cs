@@ -13,4 +13,8 @@ public class MultipleLocalizedText : LocalizedText {
 		SetLocalizedText (tutorialKey);
 	}
 
+	private void OnDestroy(){
+		MainMenuController.onTutorialSelect -= SetTutorialText;
+	}
+
 }

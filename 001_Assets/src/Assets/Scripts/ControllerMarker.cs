@@ -38,7 +38,7 @@ public class ControllerMarker : MonoBehaviour {
 	}
 
 	public void UpdateModel(MarkerModel modl, Color primary, Color outline){
-		model = MarkerModel.Egg;
+		model = modl;
 
 		GetComponent<Renderer>().enabled = model == MarkerModel.Default;
 		xboxModel.GetComponent<Renderer>().enabled = model == MarkerModel.Xbox;

@@ -33,6 +33,11 @@ public class PlayerDeathController : MonoBehaviour
 				Deactivate();
 		}
 
+		private void OnDestroy()
+		{
+				MatchUI.OnMatchEnd -= HandleMatchEnd;
+		}
+
 		private void OnEnable()
 		{
 				for (int i = 0; i < GameSettings.PlayerCount.value; ++i) {

@@ -84,6 +84,7 @@ public class ScoreboardUI : MonoBehaviour {
             for (int i = 0; i < Mathf.Min(beginIndex, maxPipCount); i++)
             {
                 pips[i].sprite = pip_active;
+                pips[i].enabled = true;
             }
             // deactivate pips
             for (int i = beginIndex; i < maxPipCount; i++)
@@ -107,6 +108,7 @@ public class ScoreboardUI : MonoBehaviour {
             for (int i = 0; i < Mathf.Min(beginIndex, maxPipCount); i++)
             {
                 pips[i].sprite = pip_active;
+                pips[i].enabled = true;
             }
             // deactivate pips
             for (int i = beginIndex; i < maxPipCount; i++)

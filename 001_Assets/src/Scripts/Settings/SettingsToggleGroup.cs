@@ -36,7 +36,7 @@ namespace Settings
         {
             int s = state;
             int curToggle = 0;
-            while (s > 0)
+            while (curToggle < toggleStates.Length)
             {
                 SetToggle(curToggle, s % 10);
                 s /= 10;

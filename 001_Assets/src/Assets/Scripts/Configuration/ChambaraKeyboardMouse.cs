@@ -64,7 +64,7 @@ namespace ChambaraCustomProfile
                 new InputControlMapping
 				{
 					Handle = "Turn Alt",
-					Target = InputControlType.Action2,
+					Target = InputControlType.LeftBumper,
 					Source = KeyCodeButton( KeyCode.RightShift )
 				},
 				new InputControlMapping

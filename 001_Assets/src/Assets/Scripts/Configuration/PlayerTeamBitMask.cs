@@ -82,7 +82,7 @@ namespace BelvaNo.Configuration
             var team = GetTeamIndex(playerIndex);
             for (var i = 0; i < 4; i++)
             {
-                if (i != playerIndex && GetTeamIndex(i) == team)
+                if (i != playerIndex && IsPlayerIndexSet(i) && GetTeamIndex(i) == team)
                 {
                     return i;
                 }
@@ -102,6 +102,7 @@ namespace BelvaNo.Configuration
             var notTeamB = 0;
             for (var i = 0; i < 4; i++)
             {
+                if (!IsPlayerIndexSet(i)) continue;
                 notTeamA += GetTeam(GetPlayerMask(i)) == TEAM_A ? 0 : 1;
                 notTeamB += GetTeam(GetPlayerMask(i)) == TEAM_B ? 0 : 1;
             }
@@ -131,7 +132,7 @@ namespace BelvaNo.Configuration
         {
             for (var i = 0; i < 4; i++)
             {
-                if (i != playerID && GetTeamIndex(playerID) == GetTeamIndex(i))
+                if (i != playerID && IsPlayerIndexSet(i) && GetTeamIndex(playerID) == GetTeamIndex(i))
                 {
                     return i;
                 }

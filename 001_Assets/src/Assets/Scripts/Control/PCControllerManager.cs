@@ -48,7 +48,7 @@ public class PCControllerManager : ControllerManager
 	}
 
 	public override string GetUsernameByID(int id){
-		if (id >= numUsers || !PadIsConnected (id)) {
+		if (id >= users.Length || !PadIsConnected (id)) {
 			return null;
 		}
 		return users [id].username;
@@ -65,7 +65,7 @@ public class PCControllerManager : ControllerManager
 
 	public override int GetIDByUsername(string username){
 		int index = -1;
-		for (int i = 0; i < numUsers; ++i) {
+		for (int i = 0; i < users.Length; ++i) {
 			User user = users [i];
 			if (user.username == username) {
 				index = i;
@@ -95,6 +95,9 @@ public class PCControllerManager : ControllerManager
 	//=================================================================
 	private void AddUser(InputDevice device) {
 		int id = numUsers;
+		if (id >= users.Length) {
+			return;
+		}
 
 		ChambaraDeviceInControl newDevice = new ChambaraInput.ChambaraDeviceInControl (device.Name, (id));
 
@@ -179,7 +182,7 @@ public class PCControllerManager : ControllerManager
 	private int FindChambaraUserIndexForDevice(InputDevice device){
 		int id = -1;
 		for (int user = 0; user < users.Length; user++){
-			if (users[user].device != null && users[user].device.device.Meta == device.Meta) {
+			if (users[user].device != null && users[user].device.device == device) {
 				id = user;
 				break;
 			}

@@ -630,12 +630,16 @@ public class CharacterControllerChambara
 
     public void Suicide()
     {
+        bool killed = !isInvulnerable; // Kill posts the death sounds itself
         Kill(main_cam.gameObject);
         isAlive = false;
         respawnTimer = 0;
         respawnFrame = 0;
-        AudioManager.PostEvent("Play_sfx_plumage_"+myMods.myModifier.plumage.ToString(), this.gameObject);
-        AudioManager.PostEvent("Play_sfx_plumage_Default", this.gameObject);
+        if (!killed)
+        {
+            AudioManager.PostEvent("Play_sfx_plumage_"+myMods.myModifier.plumage.ToString(), this.gameObject);
+            AudioManager.PostEvent("Play_sfx_plumage_Default", this.gameObject);
+        }
 
         sword_animator.SetBool("reset", true);
         sword_animator.SetBool("dashing", false);
@@ -825,13 +829,16 @@ public class CharacterControllerChambara
             data.killerPlayer = killerIndex;
             data.deathPos = this.transform.position;
 
-            Transform killerTransform = PlayerManager.Instance.playerObjects[killerIndex].transform;
-            clashDirection = new Vector3(killerTransform.forward.x - (killerTransform.position.x - transform.position.x), ((killerTransform.forward.y - (killerTransform.position.y - transform.position.y)) - killerTransform.forward.y) * 0.5f, killerTransform.forward.z - (killerTransform.position.z - transform.position.z)).normalized;
+            if (killerIndex > -1)
+            {
+                Transform killerTransform = PlayerManager.Instance.playerObjects[killerIndex].transform;
+                clashDirection = new Vector3(killerTransform.forward.x - (killerTransform.position.x - transform.position.x), ((killerTransform.forward.y - (killerTransform.position.y - transform.position.y)) - killerTransform.forward.y) * 0.5f, killerTransform.forward.z - (killerTransform.position.z - transform.position.z)).normalized;
+            }
             Clash();
 
             StartCoroutine(DoVibrate(0.2f, isFinal ? 0.25f : 0));
 
-            if (MM)
+            if (MM && killerIndex > -1)
             {
                 MM.GetComponent<ReplayTracker>().AddEvent(data);
                 MM.incrementScore(oppntTeam, killerIndex);
@@ -851,9 +858,8 @@ public class CharacterControllerChambara
                 ghost.SetActive(true);
                 m_rigidbody.velocity = Vector3.zero;
                 m_rigidbody.angularVelocity = Vector3.zero;
-                ghostShader.materials[0] = transpMat;
+                ghostShader.materials = new Material[] { transpMat, transpMat };
                 ghostShader.materials[0].color = new Color(myColor.color.r, myColor.color.g, myColor.color.b, 0.5f);
-                ghostShader.materials[1] = transpMat;
                 ghostShader.materials[1].color = new Color(myColor.color.r, myColor.color.g, myColor.color.b, 0.5f);
                 ghost.GetComponent<GhostControl>().SetSpawnPoint(FindRespawnPoint());
             }
@@ -1294,7 +1300,7 @@ public class CharacterControllerChambara
                 t_cam.enabled = true;
 
                 //This sets the eyelids when 3 players
-                if (MM.getDisabledPlayer() == 2)
+                if (MatchManager.Instance.getDisabledPlayer() == 2)
                 {
                     Eyelid1.transform.localScale = new Vector3(1.5f, 1f, 1f);
                     Eyelid2.transform.localScale = new Vector3(1.5f, 1f, 1f);
@@ -2860,6 +2866,7 @@ public class CharacterControllerChambara
             {
                 for (int j = 0; j < players.Length; j++)
                 {
+                    if (players[j] == null) continue;
                     var distance = Vector3.Distance(respawns[i].transform.position, players[j].transform.position);
                     if (distance < respawnDistances[i])
                     {

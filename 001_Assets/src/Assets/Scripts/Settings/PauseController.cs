@@ -376,10 +376,10 @@ namespace Settings {
 						}
 
 						if (rightarrow != null)
-								rightarrow.localPosition = Vector3.Lerp(rightarrow.localPosition, new Vector3(0.22f+Mathf.Sin(Time.unscaledTime*4)/80f, rightarrow.localPosition.y, rightarrow.localPosition.z), Time.unscaledTime*8f);
+								rightarrow.localPosition = Vector3.Lerp(rightarrow.localPosition, new Vector3(0.22f+Mathf.Sin(Time.unscaledTime*4)/80f, rightarrow.localPosition.y, rightarrow.localPosition.z), Time.unscaledDeltaTime*8f);
 
 						if (leftarrow != null)
-								leftarrow.localPosition = Vector3.Lerp(leftarrow.localPosition, new Vector3(-0.22f-Mathf.Sin(Time.unscaledTime*4)/80f, leftarrow.localPosition.y, leftarrow.localPosition.z), Time.unscaledTime*8f);
+								leftarrow.localPosition = Vector3.Lerp(leftarrow.localPosition, new Vector3(-0.22f-Mathf.Sin(Time.unscaledTime*4)/80f, leftarrow.localPosition.y, leftarrow.localPosition.z), Time.unscaledDeltaTime*8f);
 				}
 
 				void SetupInvertControls(){

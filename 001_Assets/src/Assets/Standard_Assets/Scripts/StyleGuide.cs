@@ -6,7 +6,7 @@ namespace StyleGuide {
         const int STYLE_POINTS_PER_LEVEL = 10;
         public bool screwTheStyleGuide;
         public bool loveTheStyleGuide = true;
-        float swagFactor = Random.value;
+        float swagFactor;
         protected string alias;
 
         public float SwagFactor {
@@ -24,6 +24,7 @@ namespace StyleGuide {
         }
 
         void Awake() {
+            swagFactor = Random.value;
             bool component = true;
             if (swagFactor > 0.99f) {
                 string messageText = "OMG BASED GOD YOU SWAG TO THE MAXIMUM.";

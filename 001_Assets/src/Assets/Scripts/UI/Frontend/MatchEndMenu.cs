@@ -153,7 +153,7 @@ public class MatchEndMenu : MonoBehaviour
                 {
                     GameObject CharacterRight = GameObject.Find("CharacterBaseRight");
                     CharacterRight.SetActive(false);
-                    CharacterBaseLeft.localPosition = new Vector3(-5.75f, CharacterBaseRight.localPosition.y, CharacterBaseRight.localPosition.z);
+                    CharacterBaseLeft.localPosition = new Vector3(-5.75f, CharacterBaseLeft.localPosition.y, CharacterBaseLeft.localPosition.z);
                 }
             }
             else
@@ -279,7 +279,7 @@ public class MatchEndMenu : MonoBehaviour
             }
         }
 
-        canSelect = !GM.pauseManager.forcePaused;
+        canSelect = !GM.pauseManager.forcePaused && t_arrow.gameObject.activeSelf && !selectionMade;
         
     }
 
