@@ -94,8 +94,8 @@ public class MatchTests
 		Assert.False((bool)Game.Get(menu, "selectionMade"));
 		Game.Do("wait 300");
 		Assert.Equal(1f, Time.timeScale);
-		Assert.True(mm.match_end_cam.GetComponent<MatchEndMenu>().enabled);
-		Assert.Equal(k.PlayerTeam == 2, Game.Get(mm.match_end_cam.GetComponent<MatchEndMenu>(), "didRightWin"));
+		Assert.True(menu.enabled);
+		Assert.Equal(k.PlayerTeam == 2, Game.Get(menu, "didRightWin"));
 		Assert.Contains("\"Next\"", Game.Screen());
 		Assert.Contains("\"Quit\"", Game.Screen());
 		// Quit, then W: once chosen, the choice stays.
