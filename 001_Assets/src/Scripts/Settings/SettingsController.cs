@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 namespace Settings
 {
@@ -33,9 +32,6 @@ namespace Settings
         private GameManager.PrecisionMode precision;
         private bool isFeathers;
         private bool isMusic;
-
-        private static Dictionary<string, int> ch;
-        private static Dictionary<string, int> ci;
 
         void Awake()
         {
