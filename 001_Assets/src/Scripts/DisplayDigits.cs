@@ -28,16 +28,16 @@ public class DisplayDigits : MonoBehaviour {
         }
         else {
             string score_string = score.ToString();
-            int tens_score = int.Parse(score_string.Substring(1, 1));
-            int ones_score = int.Parse(score_string.Substring(0, 1));
-            ones.sprite = Numbers[tens_score];
-            ones_out.sprite = Outlines[tens_score];
+            int ones_score = int.Parse(score_string.Substring(1, 1));
+            int tens_score = int.Parse(score_string.Substring(0, 1));
+            ones.sprite = Numbers[ones_score];
+            ones_out.sprite = Outlines[ones_score];
             ones.enabled = true;
             tens.enabled = true;
             ones_out.enabled = true;
             tens_out.enabled = true;
-            tens.sprite = Numbers[ones_score];
-            tens_out.sprite = Outlines[ones_score];
+            tens.sprite = Numbers[tens_score];
+            tens_out.sprite = Outlines[tens_score];
         }
     }
 
