@@ -757,7 +757,7 @@ public class MainMenuController : MonoBehaviour
 			stageSelectTimer += Time.deltaTime;
 
 			//Main to Stage select
-			if ((int)lastMenuProgress == (int)MenuState.main)
+			if (lastMenuProgress == MenuState.main)
 			{
 				if (stageSelectTimer <= 1)
 				{
@@ -863,7 +863,7 @@ public class MainMenuController : MonoBehaviour
             {
                 levelList[stageSelectOffset].GetComponent<StagePickScript>().inStageSelect = true;
             }
-            if ((stageSelectTimer > 2.25f && (int)lastMenuProgress == (int)MenuState.main) || 
+            if ((stageSelectTimer > 2.25f && lastMenuProgress == MenuState.main) || 
                 (stageSelectTimer > 1f && lastMenuProgress == MenuState.character) || 
                 (stageSelectTimer > 1f && lastMenuProgress == MenuState.settings) || 
                 (stageSelectTimer > 1.5f && lastMenuProgress == MenuState.fromGame))
@@ -1236,7 +1236,7 @@ public class MainMenuController : MonoBehaviour
 			}
 		}
 
-		int bgDe = lastDevicesCount;
+		int deviceCount = lastDevicesCount;
         if (menuProgress == MenuState.character)
         {
             InvertUI.gameObject.SetActive(true);
@@ -1286,7 +1286,7 @@ public class MainMenuController : MonoBehaviour
 				var P3MarkerTarget = Vector3.zero;
 				var P4MarkerTarget = Vector3.zero;
 
-				if (bgDe >= 1)
+				if (deviceCount >= 1)
 				{
                     //Update Marker
                     P1Marker.localScale = Vector3.Lerp(P1Marker.localScale, new Vector3(0.25f, 1, 1), Time.deltaTime * 4);
@@ -1357,7 +1357,7 @@ public class MainMenuController : MonoBehaviour
 					P1CharacterSelect = BSelectPosition.middle;
 				}
 				//P2 - 1
-				if (bgDe >= 2)
+				if (deviceCount >= 2)
 				{
                     //Update Marker Scale
                     P2Marker.localScale = Vector3.Lerp(P2Marker.localScale, new Vector3(0.25f, 1, 1), Time.deltaTime * 4);
@@ -1427,7 +1427,7 @@ public class MainMenuController : MonoBehaviour
 					P2CharacterSelect = BSelectPosition.middle;
 				}
 				//P3 - 2
-				if (bgDe >= 3)
+				if (deviceCount >= 3)
 				{
                     //Update Marker Scale
                     P3Marker.localScale = Vector3.Lerp(P3Marker.localScale, new Vector3(0.25f, 1, 1), Time.deltaTime * 4);
@@ -1445,20 +1445,20 @@ public class MainMenuController : MonoBehaviour
 						P3MarkerTarget = new Vector3 (defaultMarkerX, defaultP3MarkerY, defaultMarkerZRight);
 					}
 
-					ChambaraDevice marker3 = CM.GetXthDevice(2);
+					ChambaraDevice p3Device = CM.GetXthDevice(2);
 					P3Marker.position = Vector3.Lerp (P3Marker.position, P3MarkerTarget, Time.deltaTime * 8);
-					if (marker3.IsAxisFired(InputType.HorizontalLeft) && P3CharacterSelect > BSelectPosition.left)
+					if (p3Device.IsAxisFired(InputType.HorizontalLeft) && P3CharacterSelect > BSelectPosition.left)
 					{
 						P3CharacterSelect--;
 						AudioManager.PostEvent ("Play_ui_mm_sel_char_01", gameObject);
 					}
-					if (marker3.IsAxisFired(InputType.HorizontalRight) && P3CharacterSelect < BSelectPosition.right)
+					if (p3Device.IsAxisFired(InputType.HorizontalRight) && P3CharacterSelect < BSelectPosition.right)
 					{
 						P3CharacterSelect++;
 						AudioManager.PostEvent ("Play_ui_mm_sel_char_02", gameObject);
 					}
 
-                    if (marker3.GetKeyDown(InputType.Action4))
+                    if (p3Device.GetKeyDown(InputType.Action4))
                     {
                         p3Inverted = !p3Inverted;
                     }
@@ -1498,7 +1498,7 @@ public class MainMenuController : MonoBehaviour
 					P3CharacterSelect = BSelectPosition.middle;
 				}
 				//P4 - 3
-				if (bgDe >= 4)
+				if (deviceCount >= 4)
 				{
                     //Update Marker Scale
                     P4Marker.localScale = Vector3.Lerp(P4Marker.localScale, new Vector3(0.25f, 1, 1), Time.deltaTime * 4);
@@ -1816,9 +1816,9 @@ public class MainMenuController : MonoBehaviour
 		if (menuProgress == MenuState.startingGame)
 		{
             GameSettings.TutorialOnStart.value = false;
-			if ((int)lastMenuProgress == (int)MenuState.main)
+			if (lastMenuProgress == MenuState.main)
 			{
-                if (bgDe < 2)
+                if (deviceCount < 2)
                 {
                     menuProgress = MenuState.main; //skip the color wheel
 
@@ -1833,7 +1833,7 @@ public class MainMenuController : MonoBehaviour
                     pick.flipped = stagePick.flipped;
                     pick.colorPickIndex = stagePick.GetColorIndex();
                     GM.tourStages.Add(pick);
-                    if (bgDe < 3)
+                    if (deviceCount < 3)
                     {
                         GameSettings.PlayerCount.value = 2;
 
@@ -1845,7 +1845,7 @@ public class MainMenuController : MonoBehaviour
                         GM.setPlayerIntoGame(CM.GetXthUsername(0), 0);
                         GM.setPlayerIntoGame(CM.GetXthUsername(1), 1);
                     }
-                    if (bgDe == 4)
+                    if (deviceCount == 4)
                     {
                         GameSettings.PlayerCount.value = 4;
                         int coinflip1 = UnityEngine.Random.Range(0, 2);
@@ -1912,31 +1912,31 @@ public class MainMenuController : MonoBehaviour
                 GM.setControllersToPlayers ((int)P1CharacterSelect, (int)P2CharacterSelect, (int)P3CharacterSelect, (int)P4CharacterSelect, 
 					p1Inverted, p2Inverted, p3Inverted, p4Inverted);
 
-				int CTPUX = 0;
+				int playerIndex = 0;
 				GM.setUpUsernames ();
                 if (P1CharacterSelect != BSelectPosition.middle && P1CharacterSelect != BSelectPosition.farRightTop
                     && P1CharacterSelect != BSelectPosition.farRightMid && P1CharacterSelect != BSelectPosition.farRightBottom)
                 {
-                    GM.setPlayerIntoGame(CM.GetXthUsername(0), CTPUX);
-                    CTPUX++;
+                    GM.setPlayerIntoGame(CM.GetXthUsername(0), playerIndex);
+                    playerIndex++;
                 }
                 if (P2CharacterSelect != BSelectPosition.middle && P2CharacterSelect != BSelectPosition.farRightTop
                     && P2CharacterSelect != BSelectPosition.farRightMid && P2CharacterSelect != BSelectPosition.farRightBottom)
                 {
-                    GM.setPlayerIntoGame(CM.GetXthUsername(1), CTPUX);
-                    CTPUX++;
+                    GM.setPlayerIntoGame(CM.GetXthUsername(1), playerIndex);
+                    playerIndex++;
                 }
                 if (P3CharacterSelect != BSelectPosition.middle && P3CharacterSelect != BSelectPosition.farRightTop
                     && P3CharacterSelect != BSelectPosition.farRightMid && P3CharacterSelect != BSelectPosition.farRightBottom)
                 {
-                    GM.setPlayerIntoGame(CM.GetXthUsername(2), CTPUX);
-                    CTPUX++;
+                    GM.setPlayerIntoGame(CM.GetXthUsername(2), playerIndex);
+                    playerIndex++;
                 }
                 if (P4CharacterSelect != BSelectPosition.middle && P4CharacterSelect != BSelectPosition.farRightTop
                     && P4CharacterSelect != BSelectPosition.farRightMid && P4CharacterSelect != BSelectPosition.farRightBottom)
                 {
-                    GM.setPlayerIntoGame(CM.GetXthUsername(3), CTPUX);
-                    CTPUX++;
+                    GM.setPlayerIntoGame(CM.GetXthUsername(3), playerIndex);
+                    playerIndex++;
                 }
 
                 if (GM.isTour)
@@ -2216,7 +2216,7 @@ public class MainMenuController : MonoBehaviour
 		{
 			settingsTimer += Time.deltaTime;
 
-			if ((int)lastMenuProgress == (int)MenuState.main) {
+			if (lastMenuProgress == MenuState.main) {
 				if (settingsTimer <= 1) {
 					transform.position = Vector3.Lerp(transform.position, new Vector3(0, 3.5f, 11), Time.deltaTime * 8);
 				}
@@ -2252,7 +2252,7 @@ public class MainMenuController : MonoBehaviour
 				LogoFront.localPosition = Vector3.Lerp (LogoFront.localPosition, new Vector3 (0, 4, 5), Time.deltaTime * 10);
 			}
 
-			if ((int)lastMenuProgress == (int)MenuState.stage)
+			if (lastMenuProgress == MenuState.stage)
 			{
 				if (settingsTimer <= 0.8f)
 				{
@@ -2296,7 +2296,7 @@ public class MainMenuController : MonoBehaviour
                     menuMusicSectionA = false;
                     menuMusicSectionC = false;
                     AudioManager.PostEvent ("Play_ui_mm_door_slide_out", gameObject);
-					if ((int)lastMenuProgress == (int)MenuState.main)
+					if (lastMenuProgress == MenuState.main)
 					{
 						while (GM.tourStages.Count != 0)
 						{
