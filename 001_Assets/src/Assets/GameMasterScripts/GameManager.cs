@@ -522,7 +522,7 @@ public class GameManager : MonoBehaviour
 		}
 		else
 		{
-			currTourIndex = currTourIndex = 1;
+			currTourIndex = 1;
 			if(sceneLoader != null)
 			{
 				sceneLoader.SetNextScene(queuedLevel);

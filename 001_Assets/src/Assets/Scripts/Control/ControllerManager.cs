@@ -65,7 +65,7 @@ public abstract class ControllerManager
 
 	protected int GetXthUser (int x){
 		int numCount = 0;
-		for (int i = 0; i < 4; ++i) {
+		for (int i = 0; i < maxDevices; ++i) {
 			if (PadIsConnected(i)) {
 				if (numCount == x) {
 					return i;

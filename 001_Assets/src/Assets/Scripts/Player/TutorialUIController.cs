@@ -531,9 +531,9 @@ public class TutorialUIController : MonoBehaviour
 
 
                         if (super_shade.transform.localPosition.y < Shade_Fill1.y)
-                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + (float)Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
                         if (super_shade2.transform.localPosition.y < Shade_Fill2.y)
-                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + (float)Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
 
 
 
@@ -581,9 +581,9 @@ public class TutorialUIController : MonoBehaviour
 
 
                         if (super_shade.transform.localPosition.y < Shade_Fill1.y)
-                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + (float)Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
                         if (super_shade2.transform.localPosition.y < Shade_Fill2.y)
-                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + (float)Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
 
                     }
 
@@ -667,9 +667,9 @@ public class TutorialUIController : MonoBehaviour
                         }
 
                         if (super_shade.transform.localPosition.y < Shade_Fill1.y)
-                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + (float)Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
                         if (super_shade2.transform.localPosition.y < Shade_Fill2.y)
-                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + (float)Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
 
 
                     }
@@ -716,9 +716,9 @@ public class TutorialUIController : MonoBehaviour
 
 
                         if (super_shade.transform.localPosition.y < Shade_Fill1.y)
-                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + (float)Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade.transform.localPosition = Vector3.Lerp(super_shade.transform.localPosition, new Vector3(Shade_Drop1.x, Shade_Drop1.y + Math.Min((fillHeight1 / fillHeightMax), 1) * fillHeightDist, Shade_Drop1.z), Time.deltaTime * (_scaleSpeed * 1.1f));
                         if (super_shade2.transform.localPosition.y < Shade_Fill2.y)
-                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + (float)Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
+                            super_shade2.transform.localPosition = Vector3.Lerp(super_shade2.transform.localPosition, new Vector3(Shade_Drop2.x, Shade_Drop2.y + Math.Min((fillHeight2 / fillHeightMax), 1) * fillHeightDist, Shade_Drop2.z), Time.deltaTime * (_scaleSpeed * 1.1f));
                     }
                     else
                     {
